@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLMEREN.Trips {
+namespace SOLMEREN.Google {
   [Serializable]
   class GeoCodeLocationNotFoundException : Exception {
     public GeoCodeLocationNotFoundException() {

@@ -7,11 +7,7 @@ using System.Data.OleDb;
 using System.Net;
 using SOLMEREN.Database;
 using System.Data;
-using SOLMEREN.ServiceCodes;
 using SOLMEREN.PoItems;
-using SOLMEREN.Utilities;
-using SOLMEREN.WOAssigned;
-using SOLMEREN.Notes;
 using SOLMEREN.Billing;
 
 namespace SOLMEREN.WorkOrders

@@ -1,0 +1,6 @@
+namespace SOLMEREN.Billing
+{
+    public interface IBilling
+    {
+    }
+}
