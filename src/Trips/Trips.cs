@@ -208,7 +208,8 @@ FROM tabZIP RIGHT JOIN ((tabWORKORDER RIGHT JOIN tabTRIP ON tabWORKORDER.INVOICE
                             myGeoCode = GeoCodes.getGeoCode(newAddress.CustAddress + " " + newAddress.City + " " + newAddress.State + " " + newAddress.ZipCode);
                             if (myGeoCode.Latitude != null)
                                 break;
-                            
+                            // getGeoCode swallows its own failures, so one that found nothing is raised here.
+                            throw new SOLMEREN.Google.GeoCodeLocationNotFoundException("no location for address " + myReader["CODE"]);
                         }
                         catch(SOLMEREN.Google.GeoCodeLocationNotFoundException e)
                         {

@@ -2,6 +2,7 @@
 namespace System.Data.OleDb
 {
     using System;
+    using System.Text.RegularExpressions;
     using Microsoft.Data.Sqlite;
 
     public class OleDbDataReader
@@ -21,13 +22,14 @@ namespace System.Data.OleDb
         }
 
         // A column is found by its exact name first, then ignoring case; the first of a name wins.
+        // SQLite names a column that a parenthesized join repeats NAME:1; Access names it NAME.
         public object this[string name]
         {
             get
             {
                 foreach (StringComparison comparison in new[] { StringComparison.Ordinal, StringComparison.OrdinalIgnoreCase })
                     for (int i = 0; i < reader.FieldCount; i++)
-                        if (string.Equals(reader.GetName(i), name, comparison))
+                        if (string.Equals(Regex.Replace(reader.GetName(i), ":[0-9]+$", ""), name, comparison))
                             return GetValue(i);
                 throw new IndexOutOfRangeException(name);
             }
