@@ -59,6 +59,12 @@ namespace SOLMEREN.Tests
             Command(sql, values).ExecuteNonQuery();
         }
 
+        /// <summary>An address CODE at "CODE Main St" in that ZIP, with or without coordinates.</summary>
+        public static void Address(long code, string zip, string latitude = null, string longitude = null)
+        {
+            Exec("insert into tabADDRESS (CODE, ADDR, ZIP, LATITUDE, LONGITUDE) values (?, ?, ?, ?, ?)", code, code + " Main St", zip, latitude, longitude);
+        }
+
         /// <summary>The first value the query gives, or null.</summary>
         public static object Scalar(string sql, params object[] values)
         {

@@ -11,11 +11,6 @@ namespace SOLMEREN.Tests
     [Collection("db")]
     public class TripsTests
     {
-        private static void Address(long code, string zip, string latitude = null, string longitude = null)
-        {
-            DatabaseFixture.Exec("insert into tabADDRESS (CODE, ADDR, ZIP, LATITUDE, LONGITUDE) values (?, ?, ?, ?, ?)", code, code + " Main St", zip, latitude, longitude);
-        }
-
         private static void Trip(long invoice, string tripDate, string tech, int jobSize = 0, string dealer = null, object start = null, object end = null)
         {
             DatabaseFixture.Exec("insert into tabTRIP (INVOICE, DEALERCODE, TRIPDATE, TECH, JOBSIZE, NOTE, STARTWINDOWTIME, ENDWINDOWTIME) values (?, ?, ?, ?, ?, ?, ?, ?)",
@@ -30,8 +25,8 @@ namespace SOLMEREN.Tests
         [Fact]
         public void DealerPickUpsAreUninvoicedDealerTripsInTheRangeWithTheirWeekdayIcon()
         {
-            Address(200, "62701", "39.1", "-89.1");
-            Address(201, "90210");
+            DatabaseFixture.Address(200, "62701", "39.1", "-89.1");
+            DatabaseFixture.Address(201, "90210");
             DatabaseFixture.Exec("insert into tabDEALERS values ('D200', 200), ('D201', 201)");
             Trip(0, "2013-03-04 09:00:00", "AB", dealer: "D200");
             Trip(0, "2013-03-10 17:30:00", "CD", dealer: "D201");
@@ -55,9 +50,9 @@ namespace SOLMEREN.Tests
         [Fact]
         public void ListOfTripsGeocodesAddressesWithoutCoordinatesAndReportsThoseItCannotPlace()
         {
-            Address(210, "62701", "39.5", "-89.5");
-            Address(211, "90210");
-            Address(212, "00001");
+            DatabaseFixture.Address(210, "62701", "39.5", "-89.5");
+            DatabaseFixture.Address(211, "90210");
+            DatabaseFixture.Address(212, "00001");
             WorkOrder(300, 210);
             WorkOrder(301, 211);
             WorkOrder(302, 212);
@@ -83,7 +78,7 @@ namespace SOLMEREN.Tests
         [Fact]
         public void JobSizeSumsTheMinutesOfEachTripDay()
         {
-            Address(220, "62701", "39.5", "-89.5");
+            DatabaseFixture.Address(220, "62701", "39.5", "-89.5");
             WorkOrder(310, 220);
             WorkOrder(311, 220);
             WorkOrder(312, 220);
@@ -100,7 +95,7 @@ namespace SOLMEREN.Tests
         [Fact]
         public void CalendarRowsTakeTheWindowHoursOrTheJobSize()
         {
-            Address(230, "62701", "39.5", "-89.5");
+            DatabaseFixture.Address(230, "62701", "39.5", "-89.5");
             WorkOrder(320, 230);
             WorkOrder(321, 230);
             WorkOrder(322, 230);
@@ -122,7 +117,7 @@ namespace SOLMEREN.Tests
         [Fact]
         public void RecordsCoverTheDaysFromStartForOneTech()
         {
-            Address(240, "62701", "39.5", "-89.5");
+            DatabaseFixture.Address(240, "62701", "39.5", "-89.5");
             WorkOrder(330, 240);
             WorkOrder(331, 240);
             WorkOrder(332, 240);

@@ -21,9 +21,9 @@ namespace SOLMEREN.PoItems
             while(myReader.Read())
             {
                 Part myPart =new Part();
-                // INDATE must be a date value. Convert.ToDateTime throws on a DBNull, so a part
-                // without an in-date stops the whole read.
-                myPart.dInDate = Convert.ToDateTime(myReader["INDATE"]);
+                // A part not yet in has no INDATE and keeps dInDate unset (DateTime.MinValue).
+                if (!Convert.IsDBNull(myReader["INDATE"]))
+                    myPart.dInDate = Convert.ToDateTime(myReader["INDATE"]);
                 myPart.sPartDescription = myReader["DESC"].ToString();
                 myPart.sPartLocation = myReader["LOC"].ToString();
                 myPart.sPartNumber = myReader["PART"].ToString();

@@ -34,14 +34,24 @@ namespace SOLMEREN.WorkOrders
         {
             return WebUtility.HtmlEncode(Convert.ToString(value));
         }
+
+        /// <summary>
+        /// "*" (the first entry of the department and category lists) or an empty filter lets
+        /// every value through; any other filter only its own value.
+        /// </summary>
+        private static bool passes(string filter, object value)
+        {
+            return String.IsNullOrEmpty(filter) || filter == "*" || filter == value.ToString();
+        }
+
         public static long getCustCode(long invoice)
         {
             long custcode = 0;
             string cmdText = "SELECT CUSTCODE from tabWORKORDER where INVOICE = " + invoice;
             OleDbCommand query = new OleDbCommand(cmdText, DataBaseConnection.MyConn);
-            // CommandBehavior.CloseConnection makes reader.Close() also close
-            // DataBaseConnection.MyConn. None of the other queries in this class do that.
-            OleDbDataReader reader = query.ExecuteReader(CommandBehavior.CloseConnection);
+            // A plain reader: closing it leaves the shared DataBaseConnection.MyConn open for the
+            // lookups after it.
+            OleDbDataReader reader = query.ExecuteReader();
             // If no work order has this invoice, 0 is returned. If several rows match, the last
             // one read wins.
             while (reader.Read())
@@ -227,6 +237,8 @@ ORDER BY tabWORKORDER.PRIORITY, tabWORKORDER.INVOICE;
             xIn = new List<UnitsRequiringMoreInfo>();
             while (reader.Read())
             {
+                if (!passes(department, reader["Department"]))
+                    continue;
                 UnitsRequiringMoreInfo tempMarker = new UnitsRequiringMoreInfo();
                 tempMarker.invoice = Convert.ToInt32(reader["INVOICE"]);
 
@@ -381,6 +393,8 @@ ORDER BY DateDiff('d',[tabWORKORDER].[RECEIVEDATE],[PICKEDUP]) DESC ;";
             // week yields two entries, each with its own single-part popup.
             while (reader.Read())
             {
+                if (!passes(department, reader["Department"]) || !passes(category, reader["Category"]))
+                    continue;
                 PartsIn7orLessDays tempMarker = new PartsIn7orLessDays();
                 tempMarker.invoice = Convert.ToInt32(reader["PORDFOR"]);
                 if (reader["LATITUDE"].ToString() == "")
@@ -443,18 +457,66 @@ ORDER BY DateDiff('d',[tabWORKORDER].[RECEIVEDATE],[PICKEDUP]) DESC ;";
         public static List<ShoppedUnit> getShoppedUnits()
         {
             List<ShoppedUnit> shopped = new List<ShoppedUnit>();
-            
-                   
-                 
+            // Units in the shop and not yet picked up, with TAT as the other lookups compute it.
+            string cmdTxt =
+@"
+SELECT tabWORKORDER.INVOICE, tabWORKORDER.CUSTCODE, tabWORKORDER.CATEGORY as Category, tabWORKORDER.BRAND, tabWORKORDER.MODEL, tabWORKORDER.JOBSIZE, tabWORKORDER.RECEIVEDATE, tabCAT.DEPARTMENT as Department, tabADDRESS.ADDR as Address, tabADDRESS.ZIP as ZipCode, tabADDRESS.LATITUDE, tabADDRESS.LONGITUDE, tabZIP.CITY, tabZIP.STATE, IIf(IsNull([PICKEDUP]),DateDiff('d',[tabWORKORDER].[RECEIVEDATE],Now()),DateDiff('d',[tabWORKORDER].[RECEIVEDATE],[PICKEDUP])) AS TAT
+FROM ((tabADDRESS INNER JOIN tabWORKORDER ON tabADDRESS.CODE = tabWORKORDER.CUSTCODE) LEFT JOIN tabCAT ON tabWORKORDER.CATEGORY = tabCAT.CAT) LEFT JOIN tabZIP ON tabADDRESS.ZIP = tabZIP.ZIPCODE
+WHERE (((tabWORKORDER.SERVICECODE)=?) AND ((tabWORKORDER.STATCODE)<>?))
+ORDER BY tabWORKORDER.PRIORITY, tabWORKORDER.INVOICE;";
+            OleDbCommand query = new OleDbCommand(cmdTxt, DataBaseConnection.MyConn);
+            query.Parameters.AddWithValue("?", "SHOPPED");
+            query.Parameters.AddWithValue("?", "PICKED-UP");
+            OleDbDataReader reader = query.ExecuteReader();
+            while (reader.Read())
+            {
+                ShoppedUnit tempMarker = new ShoppedUnit();
+                tempMarker.invoice = Convert.ToInt32(reader["INVOICE"]);
+                if (reader["LATITUDE"].ToString() == "")
+                {
+                    GeoCodeStruct tempGeoCode = GeoCodes.getGeoCode(reader["Address"].ToString() + " " + reader["City"].ToString() + " " + reader["State"].ToString() + " " + reader["ZipCode"].ToString());
+                    tempGeoCode.solmerenAddressID = Convert.ToInt32(reader["CUSTCODE"]);
+                    GeoCodes.addAddressGeoCode(tempGeoCode);
+                    tempMarker.Latitude = tempGeoCode.Latitude;
+                    tempMarker.Longitude = tempGeoCode.Longitude;
+                }
+                else
+                {
+                    tempMarker.Latitude = reader["LATITUDE"].ToString();
+                    tempMarker.Longitude = reader["LONGITUDE"].ToString();
+                }
+                tempMarker.Address = reader["Address"].ToString();
+                tempMarker.ZipCode = reader["ZipCode"].ToString();
+                tempMarker.City = reader["City"].ToString();
+                tempMarker.State = reader["State"].ToString();
+                tempMarker.TAT = reader["TAT"].ToString();
 
+                StringBuilder markerContentDesc = new StringBuilder();
+                markerContentDesc.Append("<table border=\"1\" cellpadding=\"1\">");
+                markerContentDesc.Append("<tr><td colspan = \"2\"><b>Shopped Unit</b></td> </tr>");
+                markerContentDesc.Append("<tr><td><b>WO: " + tempMarker.invoice + " </b> </td><td>TAT: " + htmlText(tempMarker.TAT) + " </td></tr>");
+                markerContentDesc.Append("<tr><td>Department: " + htmlText(reader["Department"]) + " </td><td>Category: " + htmlText(reader["Category"]) + "</td></tr>");
+                markerContentDesc.Append("<tr><td>City: " + htmlText(tempMarker.City) + "</td><td>Zip: " + htmlText(tempMarker.ZipCode) + "</td></tr>");
+                markerContentDesc.Append("<tr><td>Brand: " + htmlText(reader["brand"]) + "</td><td>Model: " + htmlText(reader["model"]) + "</td></tr>");
+                markerContentDesc.Append("<tr><td>JobSize: " + htmlText(reader["jobSize"]) + " </td><td>ReceivedDate: " + htmlText(reader["RECEIVEDATE"]) + " </td></tr>");
+                markerContentDesc.Append("<tr><td>BillCode: " + htmlText(BillingHelper.getBillCode(tempMarker.invoice)) + "</td><td> </td></tr>");
+                markerContentDesc.Append("</table>");
+                tempMarker.ContentDescription = markerContentDesc.ToString();
+                shopped.Add(tempMarker);
+            }
+            reader.Close();
             return shopped;
         }
 
 
+        /// <summary>
+        /// Saves each work order's age in days in AGE, by the TAT rule of the queries above: days
+        /// from RECEIVEDATE to PICKEDUP, or to now while PICKEDUP is null.
+        /// </summary>
         public static void updateWorkOrdersAge()
         {
-
-
+            OleDbCommand update = new OleDbCommand("UPDATE tabWORKORDER SET AGE = IIf(IsNull([PICKEDUP]),DateDiff('d',[RECEIVEDATE],Now()),DateDiff('d',[RECEIVEDATE],[PICKEDUP]))", DataBaseConnection.MyConn);
+            update.ExecuteNonQuery();
         }
 
 

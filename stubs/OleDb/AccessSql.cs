@@ -10,6 +10,9 @@ namespace System.Data.OleDb
     {
         internal const string StoredDate = "yyyy-MM-dd HH:mm:ss";
 
+        // ISNULL is an operator in SQLite, so Access's IsNull function goes by this name.
+        internal const string IsNullFunction = "AccessIsNull";
+
         private static readonly string[] accessDates = { "M/d/yyyy", "M/d/yyyy H:m:s", "M/d/yyyy h:m:s tt" };
 
         internal static string ToSqlite(string sql)
@@ -51,6 +54,8 @@ namespace System.Data.OleDb
                         result.Append("-1");
                     else if (word.Equals("False", StringComparison.OrdinalIgnoreCase))
                         result.Append('0');
+                    else if (word.Equals("IsNull", StringComparison.OrdinalIgnoreCase))
+                        result.Append(IsNullFunction);
                     else if (!word.Equals("DISTINCTROW", StringComparison.OrdinalIgnoreCase))
                         result.Append(word);
                 }

@@ -27,7 +27,7 @@ namespace System.Data.OleDb
             Sqlite = new SqliteConnection(target.ToString());
             Sqlite.Open();
             // The Access functions the project's queries use. Yes/no values are -1 and 0, as in Access.
-            Sqlite.CreateFunction("IsNull", (object value) => IsNull(value) ? -1 : 0);
+            Sqlite.CreateFunction(AccessSql.IsNullFunction, (object value) => IsNull(value) ? -1 : 0);
             Sqlite.CreateFunction("DateDiff", (string interval, object from, object to) =>
                 IsNull(from) || IsNull(to) ? null : (object)(long)(ToDate(to).Date - ToDate(from).Date).TotalDays);
             Sqlite.CreateFunction("Now", () => DateTime.Now.ToString(AccessSql.StoredDate, CultureInfo.InvariantCulture), false);
