@@ -133,9 +133,14 @@ namespace SOLMEREN.Tests
         }
 
         [Fact]
-        public void DistancesAreKilometresAndMiles()
+        public void DistanceIsInKilometres()
         {
             Assert.Equal(111.19, Distance.getDistance(new LatandLong { Latitude = 0, Longitude = 0 }, new LatandLong { Latitude = 1, Longitude = 0 }), 2);
+        }
+
+        [Fact]
+        public void GoogleDistanceIsInMiles()
+        {
             Assert.Equal(69.08, GoogleDistance.distFrom(0, 0, 1, 0), 2);
         }
     }

@@ -23,7 +23,8 @@ namespace System.Data.OleDb
         public void Open()
         {
             DbConnectionStringBuilder given = new DbConnectionStringBuilder { ConnectionString = ConnectionString };
-            SqliteConnectionStringBuilder target = new SqliteConnectionStringBuilder { DataSource = (string)given["Data Source"] };
+            // As with an Access file, a database that is not there fails to open.
+            SqliteConnectionStringBuilder target = new SqliteConnectionStringBuilder { DataSource = (string)given["Data Source"], Mode = SqliteOpenMode.ReadWrite };
             Sqlite = new SqliteConnection(target.ToString());
             Sqlite.Open();
             // The Access functions the project's queries use. Yes/no values are -1 and 0, as in Access.
