@@ -31,6 +31,7 @@ namespace SOLMEREN.Billing
                 code.Append(bill["CODE"].ToString());
 
             }
+            bill.Close();
 
             return code.ToString();
         }

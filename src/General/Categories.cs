@@ -27,6 +27,7 @@ namespace SOLMEREN.General
                 cat.Add("*");
                 while (reader.Read())
                     cat.Add(reader[0].ToString());
+                reader.Close();
             }
             catch (Exception)
             {

@@ -29,6 +29,7 @@ namespace SOLMEREN.General
                 list.Add("*");
                 while (reader.Read())
                     list.Add(reader[0].ToString());
+                reader.Close();
             }
             catch (Exception)
             {

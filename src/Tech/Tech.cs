@@ -24,6 +24,7 @@ namespace SOLMEREN.Tech
                 while (myReader.Read()){
                     myTechieldlist.Add(myReader[0].ToString());
                 }
+                myReader.Close();
             }catch(Exception){
                 throw;
             }

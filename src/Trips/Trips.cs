@@ -157,6 +157,7 @@ WHERE (((tabTRIP.INVOICE)=0) AND ((tabTRIP.TRIPDATE) Between #"+String.Format("{
                 }
                 myListOfMapMarkers.Add(myDealer);
             }
+            myReader.Close();
             return myListOfMapMarkers;
         }
 
@@ -411,6 +412,7 @@ FROM tabZIP RIGHT JOIN ((tabWORKORDER RIGHT JOIN tabTRIP ON tabWORKORDER.INVOICE
                     myRow["column1"] = myReader["TECH"].ToString();
                     myTable.Rows.Add(myRow);
                 }
+                myReader.Close();
             }
             catch (Exception)
             {
@@ -485,6 +487,7 @@ FROM tabZIP RIGHT JOIN ((tabWORKORDER RIGHT JOIN tabTRIP ON tabWORKORDER.INVOICE
                     myRow["name"] = "Invoice " + myReader["INVOICE"] + " JobSize:" + myReader["JOBSIZE"] + " " + myReader["TECH"] + " " + myReader["CITY"];
                     myTable.Rows.Add(myRow);
                 }
+                myReader.Close();
             }
             catch (Exception)
             {

@@ -189,6 +189,7 @@ tabZIP ON tabADDRESS.ZIP = tabZIP.ZIPCODE) LEFT JOIN tabNotesTwo ON tabWORKORDER
                 xIn.Add(tempMarker);
                 mapMarkerCollection.Add(tempMarker);
             }
+            reader.Close();
 
             return mapMarkerCollection;
            
@@ -310,6 +311,7 @@ ORDER BY tabWORKORDER.PRIORITY, tabWORKORDER.INVOICE;
                
                 
             }
+            reader.Close();
             return mapMarkerCollection;
 
 
@@ -443,6 +445,7 @@ ORDER BY DateDiff('d',[tabWORKORDER].[RECEIVEDATE],[PICKEDUP]) DESC ;";
                 Parts7.Add(tempMarker);
 
             }
+            reader.Close();
             return Parts7;
 
 
