@@ -45,6 +45,11 @@ namespace SOLMEREN.Tests
 
             Assert.Equal("39.8", DatabaseFixture.Scalar("select LATITUDE from tabADDRESS where CODE = 100"));
             Assert.Equal("-89.6495", DatabaseFixture.Scalar("select LONGITUDE from tabADDRESS where CODE = 100"));
+
+            // An address the service cannot place keeps the coordinates it had.
+            GeoCodes.setAddressGeoCode("1 Main St Nowhere", 100);
+
+            Assert.Equal("39.8", DatabaseFixture.Scalar("select LATITUDE from tabADDRESS where CODE = 100"));
         }
     }
 }

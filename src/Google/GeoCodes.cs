@@ -134,10 +134,11 @@ namespace SOLMEREN.Google
         }
         public static void setAddressGeoCode(string fullAddress, long addressID)
         {
-            // A failed lookup still goes on to the update, with whatever the struct holds.
+            // A failed lookup fills nothing, so it updates nothing and the stored coordinates stay.
             GeoCodeStruct gcode = getGeoCode(fullAddress);
             gcode.solmerenAddressID = addressID;
-            addAddressGeoCode(gcode);
+            if (gcode.Latitude != null)
+                addAddressGeoCode(gcode);
         }
         public static void addAddressGeoCode(GeoCodeStruct geoInfo)
         {
