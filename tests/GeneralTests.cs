@@ -1,7 +1,12 @@
 namespace SOLMEREN.Tests
 {
+    using System.Configuration;
     using System.Data;
+    using System.Data.Common;
+    using System.Data.OleDb;
+    using System.IO;
     using System.Linq;
+    using System.Reflection;
     using SOLMEREN.Database;
     using SOLMEREN.General;
     using Xunit;
@@ -14,6 +19,27 @@ namespace SOLMEREN.Tests
         {
             Assert.Equal(ConnectionState.Open, DataBaseConnection.MyConn.State);
             Assert.Same(DataBaseConnection.MyConn, DataBaseConnection.MyConn);
+        }
+
+        [Fact]
+        public void AFailedOpenIsReportedAndTheNextUseOpensTheDatabase()
+        {
+            string file = (string)new DbConnectionStringBuilder { ConnectionString = ConfigurationManager.ConnectionStrings["db"].ConnectionString }["Data Source"];
+            OleDbConnection before = DataBaseConnection.MyConn;
+            // First use again, with the database file away for a moment.
+            typeof(DataBaseConnection).GetField("conn", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            File.Move(file, file + ".away");
+            try
+            {
+                Assert.Throws<DatabaseConnectionException>(() => DataBaseConnection.MyConn);
+            }
+            finally
+            {
+                File.Move(file + ".away", file);
+            }
+
+            Assert.Equal(ConnectionState.Open, DataBaseConnection.MyConn.State);
+            before.Close();
         }
 
         [Fact]

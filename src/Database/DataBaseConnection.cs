@@ -21,8 +21,9 @@ namespace SOLMEREN.Database
         {
             get
             {
-                // The connection is created and opened on first use only. Every later caller gets
-                // this same instance for the life of the process.
+                // The connection is created and opened on first use. Once open, every later caller
+                // gets this same instance for the life of the process; one that failed to open is
+                // not kept, so the next caller opens a new one.
                 if (conn == null)
                 {
                     conn = new OleDbConnection();
@@ -38,6 +39,7 @@ namespace SOLMEREN.Database
                     }
                     catch (Exception ex)
                     {
+                        conn = null;
                         // Callers see one exception type for any open failure, with the original
                         // kept as the inner exception.
                         throw new DatabaseConnectionException(ex.Message, ex);
