@@ -36,8 +36,9 @@ namespace SOLMEREN.Google
             string sURL;
             sURL = "http://maps.googleapis.com/maps/api/geocode/xml?address=";
             // Same request as AddressToLongitudeLatitude, but here the XML is parsed directly into
-            // a GeoCodeStruct.
-            sURL = sURL + address + "&sensor=false";
+            // a GeoCodeStruct. The plain address text is escaped, so a '&' or '#' in it stays in
+            // the address.
+            sURL = sURL + Uri.EscapeDataString(address) + "&sensor=false";
 
             try
             {
