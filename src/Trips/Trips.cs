@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;
+using System.Globalization;
 using SOLMEREN.Database;
 using SOLMEREN.Google;
 using SOLMEREN.Customer;
@@ -40,7 +41,8 @@ namespace SOLMEREN.Trips
             // This is cos(lat1)cos(lat2)cos(long1-long2) + sin(lat1)sin(lat2), with the longitude
             // difference expanded into its cos and sin terms.
             double cosine = Math.Cos(radlat1) * Math.Cos(radlat2) * Math.Cos(radlong1) * Math.Cos(radlong2) + Math.Cos(radlat1) * Math.Sin(radlong1) * Math.Cos(radlat2) * Math.Sin(radlong2) + Math.Sin(radlat1) * Math.Sin(radlat2);
-            double angle = Math.Acos(cosine);
+            // Rounding can put the cosine for two equal points just above 1, where Acos gives NaN.
+            double angle = Math.Acos(Math.Min(1, cosine));
             // Example: two points on one meridian, 1 degree of latitude apart, give an angle of
             // about 0.01745 rad. 0.01745 * 6371 is about 111.2 km.
             fDistance = 6371 * angle;
@@ -75,14 +77,14 @@ namespace SOLMEREN.Trips
             DateTime myEndDateTime = new DateTime(endDate.Year, endDate.Month, endDate.Day, 23, 59, 59);
             // The end bound is the last second of endDate, so trips later on that day still fall
             // inside Between. For example, 23:59:59 is written as "23:59:59".
-            string myEndDate = String.Format("{0:MM/dd/yyyy HH:m:s}", myEndDateTime);
+            string myEndDate = String.Format(CultureInfo.InvariantCulture, "{0:MM/dd/yyyy HH:m:s}", myEndDateTime);
 
             string SQLString = @"SELECT tabTRIP.TRIPDATE, tabTRIP.JOBSIZE, tabTRIP.TECH, tabADDRESS.LATITUDE, 
 tabADDRESS.LONGITUDE, tabADDRESS.CODE AS CODE, tabTRIP.DEALERCODE, tabADDRESS.ADDR, tabZIP.CITY, tabZIP.STATE, 
 tabZIP.ZIPCODE, tabTRIP.NOTE
 FROM tabZIP INNER JOIN ((tabTRIP INNER JOIN tabDEALERS ON tabTRIP.DEALERCODE = tabDEALERS.CODE) INNER JOIN tabADDRESS 
 ON tabDEALERS.ADDCODE = tabADDRESS.CODE) ON tabZIP.ZIPCODE = tabADDRESS.ZIP
-WHERE (((tabTRIP.INVOICE)=0) AND ((tabTRIP.TRIPDATE) Between #"+String.Format("{0:MM/dd/yyyy}",startDate)+"# And #"+myEndDate+"#)";
+WHERE (((tabTRIP.INVOICE)=0) AND ((tabTRIP.TRIPDATE) Between #"+String.Format(CultureInfo.InvariantCulture, "{0:MM/dd/yyyy}",startDate)+"# And #"+myEndDate+"#)";
             // The closing parenthesis of the WHERE clause is added in both branches, so the two
             // branches must stay balanced.
             if (tech != "*")
@@ -169,13 +171,13 @@ WHERE (((tabTRIP.INVOICE)=0) AND ((tabTRIP.TRIPDATE) Between #"+String.Format("{
         public static MapMarkerCollection<currentTrips> getListOfTrips(DateTime startDate, DateTime endDate, string tech, List<string> listOfUnKnownGeoCodes )
         {
             DateTime myEndDateTime = new DateTime(endDate.Year, endDate.Month, endDate.Day, 23, 59, 59);
-            string myEndDate = String.Format("{0:MM/dd/yyyy HH:m:s}", myEndDateTime);
+            string myEndDate = String.Format(CultureInfo.InvariantCulture, "{0:MM/dd/yyyy HH:m:s}", myEndDateTime);
 
             string SQLString = @"SELECT tabTRIP.INVOICE, tabTRIP.TRIPDATE, tabTRIP.JOBSIZE, tabTRIP.TECH, tabWORKORDER.CATEGORY, tabWORKORDER.MODEL, tabADDRESS.LATITUDE, tabADDRESS.LONGITUDE, tabADDRESS.CODE AS CODE, tabADDRESS.ADDR, tabZIP.ZIPCODE, tabZIP.CITY,tabZIP.STATE
 FROM tabZIP RIGHT JOIN ((tabWORKORDER RIGHT JOIN tabTRIP ON tabWORKORDER.INVOICE = tabTRIP.INVOICE) LEFT JOIN tabADDRESS ON tabWORKORDER.OWNERCODE = tabADDRESS.CODE) ON tabZIP.ZIPCODE = tabADDRESS.ZIP
             WHERE ( ((tabTRIP.INVOICE)>0) AND
             ( (tabADDRESS.CODE) is not null) AND 
-            ( (tabTRIP.TRIPDATE) Between #" + String.Format("{0:MM/dd/yyyy}", startDate) + "# And #" + myEndDate + "#) ";
+            ( (tabTRIP.TRIPDATE) Between #" + String.Format(CultureInfo.InvariantCulture, "{0:MM/dd/yyyy}", startDate) + "# And #" + myEndDate + "#) ";
 
             if (tech != "*")
             {
@@ -297,12 +299,12 @@ FROM tabZIP RIGHT JOIN ((tabWORKORDER RIGHT JOIN tabTRIP ON tabWORKORDER.INVOICE
             List<JobSizeInfo> listOfJobSize = new List<JobSizeInfo>();
 
             DateTime myEndDateTime = new DateTime(endDate.Year, endDate.Month, endDate.Day, 23, 59, 59);
-            string myEndDate = String.Format("{0:MM/dd/yyyy HH:m:s}", myEndDateTime);
+            string myEndDate = String.Format(CultureInfo.InvariantCulture, "{0:MM/dd/yyyy HH:m:s}", myEndDateTime);
             // In Access Format, "mm" is the month. Grouping on the formatted date gives one row
             // per calendar day, whatever the time of day.
             string SQLString = "SELECT Sum(tabTRIP.JOBSIZE) AS SumOfJOBSIZE1, Format([TRIPDATE],\"mm/dd/yyyy\") AS TRIPDATE1";
             SQLString += " FROM tabZIP RIGHT JOIN ((tabWORKORDER RIGHT JOIN tabTRIP ON tabWORKORDER.INVOICE = tabTRIP.INVOICE) LEFT JOIN tabADDRESS ON tabWORKORDER.OWNERCODE = tabADDRESS.CODE) ON tabZIP.ZIPCODE = tabADDRESS.ZIP";
-            SQLString += " WHERE ( ((tabTRIP.INVOICE)>0) AND ( (tabADDRESS.CODE) is not null) AND ( (tabTRIP.TRIPDATE) Between #" + String.Format("{0:MM/dd/yyyy}", startDate) + "# And #" + myEndDate + "#) ";
+            SQLString += " WHERE ( ((tabTRIP.INVOICE)>0) AND ( (tabADDRESS.CODE) is not null) AND ( (tabTRIP.TRIPDATE) Between #" + String.Format(CultureInfo.InvariantCulture, "{0:MM/dd/yyyy}", startDate) + "# And #" + myEndDate + "#) ";
             if (tech != "*")
             {
                 SQLString = SQLString + "AND ((tabTRIP.TECH)=?)) GROUP BY Format([TRIPDATE],\"mm/dd/yyyy\") ";
@@ -355,7 +357,7 @@ FROM tabZIP RIGHT JOIN ((tabWORKORDER RIGHT JOIN tabTRIP ON tabWORKORDER.INVOICE
 FROM tabZIP RIGHT JOIN ((tabWORKORDER RIGHT JOIN tabTRIP ON tabWORKORDER.INVOICE = tabTRIP.INVOICE) LEFT JOIN tabADDRESS ON tabWORKORDER.OWNERCODE = tabADDRESS.CODE) ON tabZIP.ZIPCODE = tabADDRESS.ZIP
             WHERE ( ((tabTRIP.INVOICE)>0) AND
             ( (tabADDRESS.CODE) is not null) AND 
-            ( (tabTRIP.TRIPDATE) Between #" + String.Format("{0:MM/dd/yyyy}", startDate) + "# And #" + String.Format("{0:MM/dd/yyyy}", endDate) + "#) ";
+            ( (tabTRIP.TRIPDATE) Between #" + String.Format(CultureInfo.InvariantCulture, "{0:MM/dd/yyyy}", startDate) + "# And #" + String.Format(CultureInfo.InvariantCulture, "{0:MM/dd/yyyy}", endDate) + "#) ";
 
             if (tech != "*")
             {
@@ -439,7 +441,7 @@ FROM tabZIP RIGHT JOIN ((tabWORKORDER RIGHT JOIN tabTRIP ON tabWORKORDER.INVOICE
 FROM tabZIP RIGHT JOIN ((tabWORKORDER RIGHT JOIN tabTRIP ON tabWORKORDER.INVOICE = tabTRIP.INVOICE) LEFT JOIN tabADDRESS ON tabWORKORDER.OWNERCODE = tabADDRESS.CODE) ON tabZIP.ZIPCODE = tabADDRESS.ZIP
             WHERE ( ((tabTRIP.INVOICE)>0) AND
             ( (tabADDRESS.CODE) is not null) AND 
-            ( (tabTRIP.TRIPDATE) Between #" + String.Format("{0:MM/dd/yyyy}", start) + "# And #" + start.AddDays(days) + "#) ";
+            ( (tabTRIP.TRIPDATE) Between #" + String.Format(CultureInfo.InvariantCulture, "{0:MM/dd/yyyy}", start) + "# And #" + String.Format(CultureInfo.InvariantCulture, "{0:MM/dd/yyyy HH:m:s}", start.AddDays(days)) + "#) ";
 
             if (tech != "*")
             {
