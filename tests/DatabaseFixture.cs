@@ -18,6 +18,9 @@ namespace SOLMEREN.Tests
     /// </summary>
     public class DatabaseFixture : IDisposable
     {
+        /// <summary>The "db" connection string's Data Source: the test database's file.</summary>
+        public static readonly string DatabaseFile = (string)new DbConnectionStringBuilder { ConnectionString = ConfigurationManager.ConnectionStrings["db"].ConnectionString }["Data Source"];
+
         private readonly Process geocoder;
 
         public DatabaseFixture()
@@ -26,10 +29,8 @@ namespace SOLMEREN.Tests
             while (!File.Exists(Path.Combine(root, "db", "schema.sql")))
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
 
-            DbConnectionStringBuilder db = new DbConnectionStringBuilder { ConnectionString = ConfigurationManager.ConnectionStrings["db"].ConnectionString };
-            string file = (string)db["Data Source"];
-            File.Delete(file);
-            using (SqliteConnection schema = new SqliteConnection("Data Source=" + file + ";Pooling=False"))
+            File.Delete(DatabaseFile);
+            using (SqliteConnection schema = new SqliteConnection("Data Source=" + DatabaseFile + ";Pooling=False"))
             {
                 schema.Open();
                 SqliteCommand create = schema.CreateCommand();

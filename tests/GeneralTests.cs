@@ -1,8 +1,6 @@
 namespace SOLMEREN.Tests
 {
-    using System.Configuration;
     using System.Data;
-    using System.Data.Common;
     using System.Data.OleDb;
     using System.IO;
     using System.Linq;
@@ -24,7 +22,7 @@ namespace SOLMEREN.Tests
         [Fact]
         public void AFailedOpenIsReportedAndTheNextUseOpensTheDatabase()
         {
-            string file = (string)new DbConnectionStringBuilder { ConnectionString = ConfigurationManager.ConnectionStrings["db"].ConnectionString }["Data Source"];
+            string file = DatabaseFixture.DatabaseFile;
             OleDbConnection before = DataBaseConnection.MyConn;
             // First use again, with the database file away for a moment.
             typeof(DataBaseConnection).GetField("conn", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
