@@ -12,7 +12,7 @@ namespace SOLMEREN.Tech
         /// </summary>
         public static List<string> getListOfTechInitials()
         {
-            List<string> myTechieldlist = new List<string>();
+            List<string> myTechList = new List<string>();
             string sqlCommand = "select INITIALS from tabWORKERS where ACTIVE = true";
             try{
                 System.Data.OleDb.OleDbConnection myConn = Database.DataBaseConnection.MyConn;
@@ -20,15 +20,15 @@ namespace SOLMEREN.Tech
                 System.Data.OleDb.OleDbDataReader myReader = MyCommand.ExecuteReader();
                 // "*" goes in before any rows, so it stays first and is present even when no
                 // worker is active.
-                myTechieldlist.Add("*");
+                myTechList.Add("*");
                 while (myReader.Read()){
-                    myTechieldlist.Add(myReader[0].ToString());
+                    myTechList.Add(myReader[0].ToString());
                 }
                 myReader.Close();
             }catch(Exception){
                 throw;
             }
-            return myTechieldlist;
+            return myTechList;
         }
     }
 }
