@@ -17,16 +17,13 @@ namespace SOLMEREN.Google
         /// <returns>datatable two records. one record for longitude one record for latitude. </returns>
         public static DataTable AddressToLongitudeLatitude(string address)
         {
-            DataTable dt = null;
             string Location = "http://maps.googleapis.com/maps/api/geocode/xml?address=";
             // The address is appended exactly as given, so it must already be in a form that can
             // go into a URL.
             Location += address;
             Location += "&sensor=false";
 
-            dt = Resources.DownloadXML(Location);
-
-            return dt;
+            return Resources.DownloadXML(Location);
         }
         public static GeoCodeStruct getGeoCode(string address)
         {
@@ -148,8 +145,8 @@ namespace SOLMEREN.Google
                         itemCommand.CommandText = "update tabADDRESS set LATITUDE = ?, LONGITUDE = ? where CODE = ?";
                         // A missing latitude or longitude is written as an empty string instead of
                         // null.
-                        itemCommand.Parameters.AddWithValue("?", (object)geoInfo.Latitude ?? string.Empty);
-                        itemCommand.Parameters.AddWithValue("?", (object)geoInfo.Longitude ?? string.Empty);
+                        itemCommand.Parameters.AddWithValue("?", geoInfo.Latitude ?? string.Empty);
+                        itemCommand.Parameters.AddWithValue("?", geoInfo.Longitude ?? string.Empty);
                         // This parameter must stay third to line up with the CODE marker. If no
                         // row matches, the update changes nothing and no error is raised.
                         itemCommand.Parameters.Add("?", System.Data.OleDb.OleDbType.Decimal).Value = geoInfo.solmerenAddressID;
