@@ -206,7 +206,6 @@ tabZIP ON tabADDRESS.ZIP = tabZIP.ZIPCODE) LEFT JOIN tabNotesTwo ON tabWORKORDER
         public static MapMarkerCollection<UnitsRequiringMoreInfo> getUnitsRequiringMoreInfo(out List<UnitsRequiringMoreInfo> xIn, string department = "")
         {
             
-            DataTable myTable = new DataTable();
 
             // A unit is listed only when NeedMoreInfo is 'YES', TECHRESEARCH is -1 (the database's
             // True), its research record has no DATEDROPPED, and it has not been picked up.
